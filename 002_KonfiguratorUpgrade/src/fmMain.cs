@@ -231,8 +231,8 @@ namespace Konfigurator_Upgrade
         {
             try
             {
-                FTPSerialize fS = new FTPSerialize("PLACEHOLDER_PACKAGE_KEY", "PLACEHOLDER_PACKAGE_SALT");
-                int ret = fS.ReadFromPkgFile(ftpBin, FTPSerializeCL.FTPSerialize.SerializeMode.SWpackDec, true, ref msg);
+                FTPSerialize fS = new FTPSerialize("AlaMaKotaAlaMaKotaAlaMaKota", "PLACEHOLDER_PACKAGE_SALT");
+                int ret = fS.ReadFromPkgFile(ftpBin, FTPSerializeCL.FTPSerialize.SerializeMode.Bin, true, ref msg);
                 if (ret == 0)
                 {
                     swBin = fS.data.swBin;
