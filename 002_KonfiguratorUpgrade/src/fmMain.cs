@@ -107,11 +107,11 @@ namespace Konfigurator_Upgrade
             string pth = rootPth; 
             if (File.Exists(pth + langUI_txt))
             {
-                File.Delete(langUI_txt);
+                File.Delete(pth + langUI_txt);
             }
             if (File.Exists(pth + langMsg_txt))
             {
-                File.Delete(langMsg_txt);
+                File.Delete(pth + langMsg_txt);
             }
         }
         
