@@ -65,7 +65,6 @@ namespace Tests
             if (kind == "wrong key")
             {
                 FTPSerialize fS = new FTPSerialize(Passphrase, "another cipher key");
-                fS.data.swName = "app.exe";
                 fS.SaveToPkgFile(pkg, mode, encrypt, ref msg);
             }
             else if (kind == "foreign type")
