@@ -29,14 +29,17 @@ namespace Tests
             FTPSerialize fS = new FTPSerialize(PackageTests.Passphrase, PackageTests.CipherKey);
             fS.ReadFileToData(FTPSerialize.FileType.SW, Path.Combine(dir, "new.exe"));
             fS.SaveToPkgFile(Path.Combine(dir, "pkg.bin"), FTPSerialize.SerializeMode.Bin, true, ref msg);
+            fS = new FTPSerialize(PackageTests.Passphrase, PackageTests.CipherKey);
+            fS.ReadFileToData(FTPSerialize.FileType.FW, Path.Combine(dir, "new.exe"));
+            fS.SaveToPkgFile(Path.Combine(dir, "fw.bin"), FTPSerialize.SerializeMode.Bin, true, ref msg);
         }
 
-        // Runs the upgrader with /pid= and /apptostart= and the given switches, DIR standing for the test's folder;
+        // Runs the upgrader with the /pid= of no running process, /apptostart= and the given switches, DIR standing for the test's folder;
         // answers the arguments that the started program got.
         string Upgrade(string switches)
         {
             string rooted = dir.Replace('/', '\\');
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + new Uri(typeof(fmMain).Assembly.CodeBase).LocalPath + "\" /pid=1 \"/apptostart="
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + new Uri(typeof(fmMain).Assembly.CodeBase).LocalPath + "\" /pid=-1 \"/apptostart="
                 + rooted + "\\start.sh\" " + switches.Replace("DIR", rooted));
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
@@ -66,11 +69,15 @@ namespace Tests
         [InlineData("\"/apptoupgrd=DIR\\app.exe\"", "UpgErr_NoChgHasBeenDone")]
         [InlineData("\"/apptoupgrd=DIR\\app.exe\" \"/ftpbin=DIR\\junk.bin\"", "UpgErr_XtrctFromBinErr")]
         [InlineData("\"/apptoupgrd=DIR\\none.exe\" \"/ftpbin=DIR\\pkg.bin\"", "UpgErr_NoChgHasBeenDone")]
+        [InlineData("\"/apptoupgrd=DIR\\app.exe\" \"/ftpbin=DIR\\fw.bin\"", "UpgErr_NoChgHasBeenDone")]
         public void FailedUpgradeChangesNothing(string switches, string msgId)
         {
+            string[] before = Directory.GetFiles(backupDir, "SW_*.bkp");
             Assert.Equal("/upgMsgId=" + msgId, Upgrade(switches));
             Assert.Equal(oldSw, File.ReadAllBytes(Path.Combine(dir, "app.exe")));
             Assert.False(File.Exists(Path.Combine(dir, "none.exe")));
+            // a package without software fails after the backup: drop it, as its name may be the next upgrade's
+            foreach (string f in Directory.GetFiles(backupDir, "SW_*.bkp").Except(before)) File.Delete(f);
         }
     }
 }

@@ -187,7 +187,6 @@ namespace Konfigurator_Upgrade
                             case "apptostart":
                                 sb.AppendFormat("{0} is {1}{2}", pair[0], pair[1], newLine);
                                 appToStart = pair[1];
-                                bAppToUpgrd = true;
                                 break;
                             case "ftpbin":
                                 sb.AppendFormat("{0} is {1}{2}", pair[0], pair[1], newLine);
@@ -253,13 +252,16 @@ namespace Konfigurator_Upgrade
 
         private int AppReplace(ref byte[] swBin, ref string msg)
         {
-            if (swBin.Length > 0)
+            if (swBin != null && swBin.Length > 0)
             {
                 try
                 {
                     int ret = -1;
                     ret = IsProcess(pIdToClose);
-                    ret = ProcessFind(ZenitPRO_Diesel_exe, out pIdToClose);
+                    if (ret != 0)
+                    {
+                        ret = ProcessFind(ZenitPRO_Diesel_exe, out pIdToClose);
+                    }
                     if (ret == 0)
                     {
                         ProcessKill(pIdToClose);
