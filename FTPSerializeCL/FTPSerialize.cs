@@ -12,9 +12,9 @@ namespace FTPSerializeCL
     public class FTPSerialize
     {
         // ------------- public methods ---------------
-        public FTPSerialize(string s1, string s2)
+        public FTPSerialize(string passphrase, string cipherKey)
         {
-            if (s1 != "AlaMaKotaAlaMaKotaAlaMaKota")
+            if (passphrase != "AlaMaKotaAlaMaKotaAlaMaKota")
             {
                 work = false;
                 return;
@@ -22,7 +22,7 @@ namespace FTPSerializeCL
             else
             {
                 work = true;
-                bf = new BlowFish(s2);
+                bf = new BlowFish(cipherKey);
             }
 
         }
@@ -87,34 +87,34 @@ namespace FTPSerializeCL
 
         public DialogResult SaveFileDlg(ref string fn, FileType ft)
         {
-            SaveFileDialog ofd = new SaveFileDialog();
+            SaveFileDialog sfd = new SaveFileDialog();
 
-            ofd.Title = "Save package file";
-            ofd.SupportMultiDottedExtensions = true;
-            ofd.CheckFileExists = false;
-            ofd.FileName = fn;
+            sfd.Title = "Save package file";
+            sfd.SupportMultiDottedExtensions = true;
+            sfd.CheckFileExists = false;
+            sfd.FileName = fn;
             switch (ft)
             {
                 case FileType.FW:
-                    ofd.DefaultExt = "mhx";
-                    ofd.Filter = "Firmware file (*.mhx) | *.mhx|All files (*.*)|*.*";
+                    sfd.DefaultExt = "mhx";
+                    sfd.Filter = "Firmware file (*.mhx) | *.mhx|All files (*.*)|*.*";
                     break;
                 case FileType.SW:
-                    ofd.DefaultExt = "exe";
-                    ofd.Filter = "Software file (*.exe) | *.exe|All files (*.*)|*.*";
+                    sfd.DefaultExt = "exe";
+                    sfd.Filter = "Software file (*.exe) | *.exe|All files (*.*)|*.*";
                     break;
                 case FileType.Bin:
-                    ofd.InitialDirectory = Environment.CurrentDirectory;
-                    ofd.DefaultExt = "bin";
-                    ofd.Filter = "Bin package file (*.bin) | *.bin|All files (*.*)|*.*";
+                    sfd.InitialDirectory = Environment.CurrentDirectory;
+                    sfd.DefaultExt = "bin";
+                    sfd.Filter = "Bin package file (*.bin) | *.bin|All files (*.*)|*.*";
                     break;
                 default:
                     break;
             } //end switch	
 
             fn = string.Empty;
-            DialogResult res = ofd.ShowDialog();
-            if (res == DialogResult.OK) fn = ofd.FileName;
+            DialogResult res = sfd.ShowDialog();
+            if (res == DialogResult.OK) fn = sfd.FileName;
 
             return res;
         }
