@@ -166,8 +166,7 @@ namespace Konfigurator_Upgrade
             string[] args = sArgs.Split('/');
             for (int i = 0; i < args.Length; i++)
             {
-                string s = args[i].ToString();
-                string ss = s.Trim('/', ' ');
+                string ss = args[i].Trim('/', ' ');
                 if (!string.IsNullOrEmpty(ss))
                 {
                     string[] pair = ss.Split('=');
@@ -256,8 +255,7 @@ namespace Konfigurator_Upgrade
             {
                 try
                 {
-                    int ret = -1;
-                    ret = IsProcess(pIdToClose);
+                    int ret = IsProcess(pIdToClose);
                     if (ret != 0)
                     {
                         ret = ProcessFind(ZenitPRO_Diesel_exe, out pIdToClose);
@@ -273,8 +271,8 @@ namespace Konfigurator_Upgrade
                     }
                     System.IO.File.WriteAllBytes(appToUpgrd, swBin);
 
-                    string appToUpgrade = System.IO.Path.GetDirectoryName(appToUpgrd);
-                    System.IO.Directory.SetCurrentDirectory(appToUpgrade);
+                    string appToUpgrdDir = System.IO.Path.GetDirectoryName(appToUpgrd);
+                    System.IO.Directory.SetCurrentDirectory(appToUpgrdDir);
                 }
                 catch (Exception ex)
                 {
@@ -311,7 +309,6 @@ namespace Konfigurator_Upgrade
         
         private int ProcessFind(string pcsNme, out int pId)
         {
-            string pcsxt = Path.GetExtension(pcsNme);
             string pcsnm = Path.GetFileNameWithoutExtension(pcsNme);
 
             System.Diagnostics.Process[] plist = Process.GetProcesses();
